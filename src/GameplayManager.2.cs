@@ -405,6 +405,7 @@ public partial class GameplayManager : MonoBehaviour
 				// UnpauseGame from starting this coroutine again.
 				hintFillStartTime = -6;
 				hintValue += 1;
+				hintReady = true;
 
 				LevelControler.Instance.hintButtonIcon.color = Color.white;
 				LevelControler.Instance.hintButtonAnimator.Play ("HintButtonActive", 0, 0);
@@ -432,6 +433,7 @@ public partial class GameplayManager : MonoBehaviour
 				hintTimeLeftWhenPaused = 0;
 				hintFillStartTime = -10;
 				hintValue += 1;
+				hintReady = true;
 
 				LevelControler.Instance.hintButtonIcon.color = Color.white;
 				LevelControler.Instance.hintButtonAnimator.Play ("HintButtonActive", 0, 0);
@@ -457,6 +459,7 @@ public partial class GameplayManager : MonoBehaviour
 				LevelControler.Instance.hintProgressImage.fillAmount = 1;
 				hintTimeLeftWhenPaused = 0;
 				hintFillStartTime = -15;
+				hintReady = true;
 
 				LevelControler.Instance.hintButtonIcon.color = Color.white;
 				LevelControler.Instance.hintButtonAnimator.Play ("HintButtonActive", 0, 0);
@@ -660,11 +663,11 @@ public partial class GameplayManager : MonoBehaviour
 	//Coroutine to set the 'GameplayScene' as active
 	IEnumerator SceneHolderEnable ()
 	{
-		// The scene is shown again 0.1 seconds after resume. GameObject.Find needs the exact path
-		// ScenePrefab/Canvas/GameplayPanel and finds only active objects.
+		// The scene is shown again 0.1 seconds after resume. The panel is inactive now, so it is
+		// looked up under its active canvas, since GameObject.Find finds only active objects.
 		yield return new WaitForSeconds (0.1f);
 		sceneHolderObject.SetActive (true);
-		GameObject.Find ("ScenePrefab/Canvas/GameplayPanel").SetActive (true);
+		GameObject.Find ("ScenePrefab/Canvas").transform.Find ("GameplayPanel").gameObject.SetActive (true);
 	}
 
 	//Coroutine to set the 'GameplayScene' as inactive

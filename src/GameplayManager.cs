@@ -570,5 +570,6 @@ public partial class GameplayManager : MonoBehaviour
 
         level.bonusPointsTimeBar.fillAmount = 0f;
         gameplayManager = this;
+        StartGameplay();
     }
 }

@@ -325,6 +325,7 @@ public class StoryManager : MonoBehaviour
                     if (!characterExistsAlready)
                     {
                         GameObject character = Instantiate(Resources.Load("Characters/" + lineNew.actor + "/Character")) as GameObject;
+                        character.name = lineNew.actor;
                         // Narrator and SMS actors live in the middle holder. Everyone else starts
                         // on the left and is reparented when TypeText moves them between sides.
                         if (lineNew.actor.Contains("Narator") || lineNew.actor.Contains("SMS"))
@@ -427,6 +428,7 @@ public class StoryManager : MonoBehaviour
             if (!characterExistsAlready)
             {
                 GameObject character = Instantiate(Resources.Load("Characters/" + questionLine.actor + "/Character")) as GameObject;
+                character.name = questionLine.actor;
                 character.transform.SetParent(leftCharacterHolder.transform);
                 character.transform.localScale = character.GetComponent<StoryCharacter>().scaleOnScene;
                 character.GetComponent<RectTransform>().anchoredPosition3D = Vector3.zero;
@@ -557,6 +559,7 @@ public class StoryManager : MonoBehaviour
                 if (!characterExistsAlready)
                 {
                     GameObject character = Instantiate(Resources.Load("Characters/" + lineNew.actor + "/Character")) as GameObject;
+                    character.name = lineNew.actor;
                     if (lineNew.actor.Contains("Narator") || lineNew.actor.Contains("SMS"))
                     {
                         character.transform.SetParent(middleCharacterHolder.transform);
@@ -1623,6 +1626,15 @@ public class StoryManager : MonoBehaviour
                             }
                             transparentBackgroundAnimator.Play("Hide", 0, 0);
 
+                            // The conditions and a chosen next scene carry over to later story
+                            // levels.
+                            GlobalVariables.listOfConditions = new List<string>(listOfTemporaryConditions);
+                            if (nextStoryXml != string.Empty)
+                            {
+                                GlobalVariables.choiceXmlNames.Add(nextStoryXml);
+                                GlobalVariables.storyLocations.Add(nextStoryLocation);
+                            }
+
                             // Difficulty 0 to 4 selects the matching star table and takes its
                             // element 4 as the score. Any other value leaves the score unchanged
                             // before GameOver.
@@ -1797,6 +1809,7 @@ public class StoryManager : MonoBehaviour
                                 if (!characterExistsAlready)
                                 {
                                     GameObject character = Instantiate(Resources.Load("Characters/Me/Character")) as GameObject;
+                                    character.name = "Me";
 
                                     character.transform.SetParent(leftCharacterHolder.transform);
                                     character.transform.localScale = character.GetComponent<StoryCharacter>().scaleOnScene;
@@ -1834,6 +1847,7 @@ public class StoryManager : MonoBehaviour
                                 if (!characterExistsAlready)
                                 {
                                     GameObject character = Instantiate(Resources.Load("Characters/Me/Character")) as GameObject;
+                                    character.name = "Me";
 
                                     character.transform.SetParent(rightCharacterHolder.transform);
                                     character.transform.localScale = character.GetComponent<StoryCharacter>().scaleOnScene;

@@ -1,0 +1,38 @@
+// Stand-in for the Unity engine (not the real engine): the base of everything attached to a
+// GameObject.
+using System;
+
+namespace UnityEngine;
+
+public class Component : Object
+{
+    [NonSerialized] internal GameObject go;
+
+    public GameObject gameObject => go;
+
+    public Transform transform => go?.tf;
+
+    public override string name
+    {
+        get { return go?.name; }
+        set { go.name = value; }
+    }
+
+    public string tag
+    {
+        get { return go.tag; }
+        set { go.tag = value; }
+    }
+
+    public Component GetComponent(Type type) => go.GetComponent(type);
+
+    public T GetComponent<T>() => go.GetComponent<T>();
+
+    public T[] GetComponents<T>() => go.GetComponents<T>();
+
+    public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
+
+    public void SendMessage(string methodName) => go.SendMessage(methodName);
+
+    public void SendMessage(string methodName, object value) => go.SendMessage(methodName, value);
+}

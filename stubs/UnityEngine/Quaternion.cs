@@ -1,0 +1,20 @@
+// Stand-in for the Unity engine (not the real engine): a rotation, only stored.
+namespace UnityEngine;
+
+public struct Quaternion
+{
+    public float x;
+    public float y;
+    public float z;
+    public float w;
+
+    public Quaternion(float x, float y, float z, float w)
+    {
+        this.x = x;
+        this.y = y;
+        this.z = z;
+        this.w = w;
+    }
+
+    public static Quaternion identity => new Quaternion(0f, 0f, 0f, 1f);
+}

@@ -1,0 +1,28 @@
+// Stand-in for the Unity engine (not the real engine): a rectangle (position and size).
+namespace UnityEngine;
+
+public struct Rect
+{
+    public float x;
+    public float y;
+    public float width;
+    public float height;
+
+    public Rect(float x, float y, float width, float height)
+    {
+        this.x = x;
+        this.y = y;
+        this.width = width;
+        this.height = height;
+    }
+
+    public Rect(Vector2 position, Vector2 size) : this(position.x, position.y, size.x, size.y)
+    {
+    }
+
+    public Vector2 position => new Vector2(x, y);
+
+    public Vector2 size => new Vector2(width, height);
+
+    public bool Contains(Vector2 point) => point.x >= x && point.x < x + width && point.y >= y && point.y < y + height;
+}

@@ -1,0 +1,11 @@
+// Stand-in for the Unity engine (not the real engine): draws a sprite in the world (values only).
+namespace UnityEngine;
+
+public sealed class SpriteRenderer : Component
+{
+    public bool enabled { get; set; } = true;
+
+    public Sprite sprite { get; set; }
+
+    public Color color { get; set; } = Color.white;
+}
