@@ -56,7 +56,10 @@ public static class GameplayScene
             objectProperties.objectPosition = hiddenObject.transform.localPosition;
             objectProperties.isSilhouette = properties.silhouette;
             if (properties.sprite)
+            {
                 objectProperties.objectSprite = Sprite.Create(spriteSheet, new Rect(i * 30f, 0f, 60f + i * 10f, 40f + i * 5f), new Vector2(0.5f, 0.5f));
+                objectProperties.objectSprite.name = properties.word;
+            }
 
             GameObject animationHolder = Make("AnimationHolder", hiddenObject.transform);
             GameObject objectSprite = Make("ObjectSprite", animationHolder.transform, typeof(SpriteRenderer), typeof(BoxCollider2D));

@@ -136,7 +136,8 @@ public static class Host
     }
 
     /// <summary>
-    /// The scene, the texts and bars on screen, open panels and scheduled reminders.
+    /// The scene, the texts, pictures and bars on screen, animation states, open panels and
+    /// scheduled reminders.
     /// </summary>
     public static string Show()
     {
@@ -163,12 +164,20 @@ public static class Host
             shown.AppendLine(path + ": " + text.text);
         if (textMesh != null && !string.IsNullOrEmpty(textMesh.text))
             shown.AppendLine(path + ": " + textMesh.text);
-        if (image != null && image.fillAmount < 1f)
+        RawImage rawImage = shownTransform.GetComponent<RawImage>();
+        if (image != null && image.enabled && image.fillAmount < 1f)
             shown.AppendLine(path + " fill " + image.fillAmount.ToString("0.00", CultureInfo.InvariantCulture));
+        if (image != null && image.enabled && image.sprite != null)
+            shown.AppendLine(path + " sprite " + image.sprite.name + (image.color == Color.black ? " (black)" : ""));
+        if (rawImage != null && rawImage.texture != null)
+            shown.AppendLine(path + " part at " + rawImage.uvRect.x.ToString("0.000", CultureInfo.InvariantCulture) + ", " + rawImage.uvRect.y.ToString("0.000", CultureInfo.InvariantCulture));
         if (layout != null && layout.minWidth > 0f)
             shown.AppendLine(path + " width " + layout.minWidth.ToString("0", CultureInfo.InvariantCulture));
+        Animator animator = shownTransform.GetComponent<Animator>();
         if (menu != null)
             shown.AppendLine(path + " open " + menu.IsOpen);
+        else if (animator != null && animator.enabled && animator.currentState != string.Empty)
+            shown.AppendLine(path + " [" + animator.currentState + "]");
 
         foreach (Transform child in shownTransform)
             ShowObject(child, path + "/" + child.name, shown);

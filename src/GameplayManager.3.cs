@@ -79,8 +79,7 @@ public partial class GameplayManager : MonoBehaviour
 
         if (GlobalVariables.isAmazon)
         {
-            hintFillStartTime = Time.time;
-            StartCoroutine("HintProgressCoroutine");
+            ChargeHint();
         }
         else
         {
@@ -214,14 +213,20 @@ public partial class GameplayManager : MonoBehaviour
         StopCoroutine("PLayHintButtonAnimation");
 
         if (GlobalVariables.isAmazon)
-        {
-            hintReady = false;
-            LevelControler.Instance.hintButton.enabled = false;
-            LevelControler.Instance.hintButtonIcon.color = Color.black;
-            LevelControler.Instance.hintProgressImage.fillAmount = 0;
-            hintFillStartTime = Time.time;
-            StartCoroutine("HintProgressCoroutine");
-        }
+            ChargeHint();
+    }
+
+    /// <summary>
+    /// The hint button is off while the next hint charges.
+    /// </summary>
+    void ChargeHint()
+    {
+        hintReady = false;
+        LevelControler.Instance.hintButton.enabled = false;
+        LevelControler.Instance.hintButtonIcon.color = Color.black;
+        LevelControler.Instance.hintProgressImage.fillAmount = 0;
+        hintFillStartTime = Time.time;
+        StartCoroutine("HintProgressCoroutine");
     }
 
     /// <summary>

@@ -7,8 +7,13 @@ using Xunit;
 /// <summary>
 /// The splash, the menu panels, the loading screen and the reminders, through the host's scenes.
 /// </summary>
-public class StartTests
+public class StartTests : IDisposable
 {
+    public void Dispose()
+    {
+        TestGame.AssertNoScriptErrors();
+    }
+
     [Fact]
     public void SplashFollowsProgressReplaysAFastLoadAndOpensTheMainMenu()
     {

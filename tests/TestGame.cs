@@ -12,8 +12,23 @@ using UnityEngine;
 public static class TestGame
 {
     static Dictionary<FieldInfo, object> firstValues;
+    static StringWriter scriptErrors = new StringWriter();
 
     public static void Start(params string[] args)
+    {
+        ResetStatics();
+        Launch(args);
+    }
+
+    public static void Launch(params string[] args)
+    {
+        scriptErrors = new StringWriter();
+        Console.SetError(scriptErrors);
+        Host.Start(args);
+        Engine.Frame();
+    }
+
+    public static void ResetStatics()
     {
         if (firstValues == null)
         {
@@ -34,9 +49,6 @@ public static class TestGame
         }
         foreach (KeyValuePair<FieldInfo, object> first in firstValues)
             first.Key.SetValue(null, Copy(first.Value));
-
-        Host.Start(args);
-        Engine.Frame();
     }
 
     static object Copy(object value)
@@ -46,6 +58,14 @@ public static class TestGame
         if (value is IList list && value.GetType().IsGenericType)
             return Activator.CreateInstance(value.GetType(), list);
         return value;
+    }
+
+    /// <summary>
+    /// The engine reports a script's exception and goes on, as Unity does; a test fails on it.
+    /// </summary>
+    public static void AssertNoScriptErrors()
+    {
+        Xunit.Assert.Equal(string.Empty, scriptErrors.ToString());
     }
 
     /// <summary>
