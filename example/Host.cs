@@ -29,11 +29,19 @@ public static class Host
     }
 
     /// <summary>
-    /// Starts the named scene. Mode, world and level stand in for the menu's choice.
+    /// Starts the named scene on a fresh engine.
     /// </summary>
     public static void Start(string[] args)
     {
         Setup();
+        Load(args);
+    }
+
+    /// <summary>
+    /// Loads the named scene, with the menu's choice of mode, world and level when given.
+    /// </summary>
+    static void Load(string[] args)
+    {
         if (args.Length >= 4)
         {
             GlobalVariables.gameMode = int.Parse(args[1]);
@@ -71,6 +79,10 @@ public static class Host
                     target.SendMessage(words[2], words[3]);
                 else
                     target.SendMessage(words[2]);
+                Engine.Frame();
+                break;
+            case "load":
+                Load(words[1..]);
                 Engine.Frame();
                 break;
             case "background":
