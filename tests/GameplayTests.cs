@@ -131,6 +131,22 @@ public class GameplayTests : IDisposable
     }
 
     [Fact]
+    public void ScreensWiderThanTwoToOneGetASmallerViewAndALongerBonusBar()
+    {
+        StartLevel(0);
+        Engine.SetScreen(2400, 1080);
+        Engine.LoadScene(Host.GameplaySceneName);
+        Engine.Frame();
+        GameplayManager game = GameplayManager.gameplayManager;
+        Assert.Equal(4.98f, Camera.main.orthographicSize);
+        Assert.Equal(4.98f, Camera.main.GetComponent<CameraZoom>().maxCameraSize);
+        Assert.Equal(1740f, LevelControler.Instance.bonusPointsTimeBar.transform.parent.Find("Space").GetComponent<LayoutElement>().preferredWidth);
+
+        TestGame.Run("tap " + game.currentHiddenObjects[0].name, "wait 1");
+        Assert.InRange(BonusBarWidth(), 1350f, 1450f);
+    }
+
+    [Fact]
     public void ReplayOfTheSameLevelBringsTheLastTwoObjectsBack()
     {
         StartLevel(0);
