@@ -52,7 +52,7 @@ public static class Host
     }
 
     /// <summary>
-    /// Carries out one input line; returns false on quit.
+    /// Carries out one input line; returns false on quit. A line naming no active object throws.
     /// </summary>
     public static bool Execute(string line, TextWriter output)
     {
@@ -133,6 +133,8 @@ public static class Host
             if (parent != null && index < parent.transform.childCount)
                 found = parent.transform.GetChild(index).gameObject;
         }
+        if (found == null)
+            throw new ArgumentException("no active object at " + path);
         return found;
     }
 
@@ -141,8 +143,7 @@ public static class Host
     /// </summary>
     static void Click(string path)
     {
-        GameObject target = Find(path);
-        Button button = target != null ? target.GetComponent<Button>() : null;
+        Button button = Find(path).GetComponent<Button>();
         if (button != null && button.gameObject.activeInHierarchy && button.enabled && button.interactable)
             button.onClick.Invoke();
     }

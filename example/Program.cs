@@ -14,8 +14,15 @@ public static class Program
         string line;
         while ((line = Console.ReadLine()) != null)
         {
-            if (!Host.Execute(line, Console.Out))
-                break;
+            try
+            {
+                if (!Host.Execute(line, Console.Out))
+                    break;
+            }
+            catch (Exception error)
+            {
+                Console.WriteLine("cannot do '" + line + "': " + error.Message);
+            }
         }
     }
 }

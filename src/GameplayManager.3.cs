@@ -10,7 +10,6 @@ public partial class GameplayManager : MonoBehaviour
     public int gameMode;
     public bool gameStarted;
     public bool gamePaused;
-    public int stars;
 
     public int hiddenObjectsNumber;
     public int numberOfOfferedObjectsForSearching;
@@ -252,7 +251,7 @@ public partial class GameplayManager : MonoBehaviour
             default: starValues = GlobalVariables.starValuesLevel5; break;
         }
 
-        stars = 0;
+        int stars = 0;
         foreach (int starValue in starValues)
         {
             if (score >= starValue)
