@@ -22,7 +22,9 @@ public static class MenuScenes
         for (int mode = 0; mode <= 10; mode++)
         {
             GameObject icon = MakeUI("GameplayIcon" + mode, null);
-            MakeUI("IconAnimation", icon.transform, typeof(Image), typeof(Animator));
+            Image iconImage = MakeUI("IconAnimation", icon.transform, typeof(Image), typeof(Animator)).GetComponent<Image>();
+            iconImage.sprite = Sprite.Create(new Texture2D(128, 128), new Rect(0f, 0f, 128f, 128f), new Vector2(0.5f, 0.5f));
+            iconImage.sprite.name = "ModeIcon" + mode;
             globalVariables.listOfGameplayIcons.Add(Engine.MakePrefab(icon));
         }
     }

@@ -318,6 +318,9 @@ public partial class GameplayManager : MonoBehaviour
 				hintValue += 1;
 				LevelControler.Instance.hintProgressImage.fillAmount = 1;
 				hintReady = true;
+				// As after a pause, the charge window now ends at time 0, so a later pause
+				// sees the charge as finished.
+				hintFillStartTime = -6;
 
 				LevelControler.Instance.hintButtonIcon.color = Color.white;
 				LevelControler.Instance.hintButtonAnimator.Play ("HintButtonActive", 0, 0);
@@ -344,6 +347,7 @@ public partial class GameplayManager : MonoBehaviour
 				hintValue += 1;
 				LevelControler.Instance.hintProgressImage.fillAmount = 1;
 				hintReady = true;
+				hintFillStartTime = -10;
 
 				LevelControler.Instance.hintButtonIcon.color = Color.white;
 				LevelControler.Instance.hintButtonAnimator.Play ("HintButtonActive", 0, 0);
@@ -367,6 +371,7 @@ public partial class GameplayManager : MonoBehaviour
 			{
 				LevelControler.Instance.hintProgressImage.fillAmount = 1;
 				hintReady = true;
+				hintFillStartTime = -15;
 
 				LevelControler.Instance.hintButtonIcon.color = Color.white;
 				LevelControler.Instance.hintButtonAnimator.Play ("HintButtonActive", 0, 0);
@@ -567,7 +572,8 @@ public partial class GameplayManager : MonoBehaviour
 
 				menuManager.ShowPopUpMenu (LevelControler.Instance.pausePanel);
 				// The scene is hidden 0.3 seconds after the pause panel is shown, not straight
-				// away.
+				// away, and a resume's pending reshow is dropped.
+				StopCoroutine ("SceneHolderEnable");
 				StartCoroutine ("SceneHolderDisable");
 
 				// Both coroutines are stopped before the remainder is worked out, so neither can
@@ -700,6 +706,8 @@ public partial class GameplayManager : MonoBehaviour
 
 
 			menuManager.ClosePopUpMenu (LevelControler.Instance.pausePanel);
+			// A quick resume drops the pause's pending hide.
+			StopCoroutine ("SceneHolderDisable");
 			StartCoroutine ("SceneHolderEnable");
 
 			// Stopping before starting keeps exactly one reminder running, and its full

@@ -76,6 +76,10 @@ public partial class GameplayManager : MonoBehaviour
         bonusTimerStartTime = -bonusTime;
         clicksTimeoutStartTime = Time.time;
 
+        // Story levels hide the hint button.
+        if (gameMode == 10)
+            return;
+
         if (GlobalVariables.isAmazon)
         {
             ChargeHint();

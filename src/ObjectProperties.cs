@@ -22,19 +22,25 @@ public class ObjectProperties : MonoBehaviour
     }
 
     /// <summary>
-    /// The letters of the word in random order.
+    /// The letters of the word in a random order other than the word's own, unless all its
+    /// letters are the same.
     /// </summary>
     string JumbleLetters(string word)
     {
         char[] letters = word.ToCharArray();
-        for (int i = letters.Length - 1; i > 0; i--)
+        string jumbled = word;
+        while (jumbled == word && word.Trim(word[0]).Length > 0)
         {
-            int j = Random.Range(0, i + 1);
-            char temp = letters[i];
-            letters[i] = letters[j];
-            letters[j] = temp;
+            for (int i = letters.Length - 1; i > 0; i--)
+            {
+                int j = Random.Range(0, i + 1);
+                char temp = letters[i];
+                letters[i] = letters[j];
+                letters[j] = temp;
+            }
+            jumbled = new string(letters);
         }
 
-        return new string(letters);
+        return jumbled;
     }
 }

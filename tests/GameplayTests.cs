@@ -127,7 +127,10 @@ public class GameplayTests : IDisposable
             Assert.All(Entries(), e => Assert.Equal(Color.black, e.hiddenObjectImage.color));
         }
         if (mode == 4)
-            Assert.All(chosen, o => Assert.Equal(o.translation.OrderBy(c => c), o.anagram.OrderBy(c => c)));
+        {
+            Assert.All(game.listOfAllHiddenObjects, o => Assert.Equal(o.translation.OrderBy(c => c), o.anagram.OrderBy(c => c)));
+            Assert.All(game.listOfAllHiddenObjects, o => Assert.NotEqual(o.translation, o.anagram));
+        }
     }
 
     [Fact]
@@ -241,7 +244,8 @@ public class GameplayTests : IDisposable
         float[] tiers = { 6f, 10f, 15f };
         for (int tier = 0; tier < 3; tier++)
         {
-            TestGame.Run("wait " + (tier == 0 ? 3.1f : tiers[tier] / 2f + 0.1f).ToString(System.Globalization.CultureInfo.InvariantCulture));
+            // A pause while the hint is ready leaves it ready.
+            TestGame.Run("wait " + (tier == 0 ? 3.1f : tiers[tier] / 2f + 0.1f).ToString(System.Globalization.CultureInfo.InvariantCulture), "click GameplayPanel/PauseButton", "click PausePanel/ContinueHolder/ContinueButtonHolder/ContinueButton", "wait 1");
             Assert.True(game.hintReady);
             Assert.Equal(1f, progress.fillAmount);
             TestGame.Run("click GameplayPanel/HintButton");
@@ -292,6 +296,11 @@ public class GameplayTests : IDisposable
         Assert.False(game.hintReady);
         TestGame.Run("wait 1");
         Assert.True(game.hintReady);
+
+        // A continue right after the pause keeps the scene shown.
+        TestGame.Run("click GameplayPanel/PauseButton", "click PausePanel/ContinueHolder/ContinueButtonHolder/ContinueButton", "wait 1");
+        Assert.True(game.sceneHolderObject.activeSelf);
+        Assert.NotNull(GameObject.Find("ScenePrefab/Canvas/GameplayPanel"));
     }
 
     [Fact]

@@ -87,6 +87,7 @@ public class StoryTests : IDisposable
         Tap();
         Assert.Equal("OpenSMS", phone.Find("TextHolder").GetComponent<Animator>().currentState);
         Assert.Equal("Meet me downstairs.", phone.Find("TextHolder/CharacterTextHolder/Text").GetComponent<TMPro.TextMeshProUGUI>().text);
+        Assert.Equal(0, SoundManager.Instance.hintInactiveSound.playCount);
     }
 
     [Fact]
