@@ -9,11 +9,6 @@ public class AndroidJavaObject : IDisposable
 {
     private readonly bool isPlayerClass, isActivity;
 
-    public AndroidJavaObject(string className, params object[] args)
-    {
-        throw new Exception("java.lang.ClassNotFoundException: " + className);
-    }
-
     internal AndroidJavaObject(string className, bool activity)
     {
         if (!activity && className != "com.unity3d.player.UnityPlayer")

@@ -13,8 +13,6 @@ public sealed class Animator : Behaviour
 
     public void Play(string stateName) => currentState = stateName;
 
-    public void Play(string stateName, int layer) => currentState = stateName;
-
     public void Play(string stateName, int layer, float normalizedTime) => currentState = stateName;
 
     public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo(currentState);

@@ -4,8 +4,6 @@ namespace UnityEngine;
 
 public static class Application
 {
-    public static string loadedLevelName => Engine.ActiveSceneName;
-
     public static void LoadLevel(string name) => Engine.pendingLoad = name;
 
     public static AsyncOperation LoadLevelAsync(string name)

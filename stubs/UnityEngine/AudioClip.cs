@@ -1,12 +1,7 @@
-// Stand-in for the Unity engine (not the real engine): a sound asset with a length and no samples.
+// Stand-in for the Unity engine (not the real engine): a sound asset with no samples.
 namespace UnityEngine;
 
 public sealed class AudioClip : Object
 {
-    public float length { get; private set; }
-
-    public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
-    {
-        return new AudioClip { name = name, length = frequency > 0 ? (float)lengthSamples / frequency : 0f };
-    }
+    public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) => new AudioClip { name = name };
 }

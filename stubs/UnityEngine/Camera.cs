@@ -6,8 +6,6 @@ public sealed class Camera : Behaviour
 {
     public static Camera main => Engine.MainCamera();
 
-    public bool orthographic { get; set; } = true;
-
     public float orthographicSize { get; set; } = 5f;
 
     public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);

@@ -5,8 +5,6 @@ namespace UnityEngine;
 
 public abstract class Collider2D : Behaviour
 {
-    public Vector2 offset { get; set; }
-
     internal abstract bool Contains(Vector2 point);
 }
 
@@ -14,12 +12,12 @@ public sealed class BoxCollider2D : Collider2D
 {
     public Vector2 size { get; set; } = Vector2.one;
 
-    // The world box: centre at position + offset * lossyScale, size * |lossyScale|.
+    // The world box: centre at position, size * |lossyScale|.
     internal override bool Contains(Vector2 point)
     {
         Vector3 s = transform.lossyScale;
         Vector3 p = transform.position;
-        return Math.Abs(point.x - p.x - offset.x * s.x) <= Math.Abs(size.x * s.x) / 2f
-            && Math.Abs(point.y - p.y - offset.y * s.y) <= Math.Abs(size.y * s.y) / 2f;
+        return Math.Abs(point.x - p.x) <= Math.Abs(size.x * s.x) / 2f
+            && Math.Abs(point.y - p.y) <= Math.Abs(size.y * s.y) / 2f;
     }
 }

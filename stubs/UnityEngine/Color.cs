@@ -18,15 +18,9 @@ public struct Color
         this.a = a;
     }
 
-    public Color(float r, float g, float b) : this(r, g, b, 1f)
-    {
-    }
-
     public static Color white => new Color(1f, 1f, 1f, 1f);
 
     public static Color black => new Color(0f, 0f, 0f, 1f);
-
-    public static Color clear => new Color(0f, 0f, 0f, 0f);
 
     public static bool operator ==(Color x, Color y)
     {

@@ -24,15 +24,5 @@ public class Component : Object
         set { go.tag = value; }
     }
 
-    public Component GetComponent(Type type) => go.GetComponent(type);
-
     public T GetComponent<T>() => go.GetComponent<T>();
-
-    public T[] GetComponents<T>() => go.GetComponents<T>();
-
-    public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
-
-    public void SendMessage(string methodName) => go.SendMessage(methodName);
-
-    public void SendMessage(string methodName, object value) => go.SendMessage(methodName, value);
 }

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (not the real engine): logging. Log goes to standard output,
-// warnings, errors and exceptions to standard error.
+// errors and exceptions to standard error.
 using System;
 
 namespace UnityEngine;
@@ -7,8 +7,6 @@ namespace UnityEngine;
 public static class Debug
 {
     public static void Log(object message) => Console.Out.WriteLine(message?.ToString() ?? "Null");
-
-    public static void LogWarning(object message) => Console.Error.WriteLine("Warning: " + (message?.ToString() ?? "Null"));
 
     public static void LogError(object message) => Console.Error.WriteLine("Error: " + (message?.ToString() ?? "Null"));
 

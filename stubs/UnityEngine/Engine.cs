@@ -25,7 +25,7 @@ public static class Engine
     internal static readonly Dictionary<int, object[]> notifications = new();
     private static readonly Dictionary<string, Action> scenes = new();
     private static readonly Dictionary<string, Object> resources = new();
-    private static readonly List<KeyValuePair<Object, double>> destroyQueue = new();
+    private static readonly List<Object> destroyQueue = new();
     private static readonly Dictionary<(Type, string, int), MethodInfo> methods = new();
     private static Vector2? pendingTap;
 
@@ -394,19 +394,19 @@ public static class Engine
             Debug.LogError("SendMessage " + name + " has no receiver!");
     }
 
-    internal static void QueueDestroy(Object obj, float delay)
+    internal static void QueueDestroy(Object obj)
     {
         if (obj != null)
-            destroyQueue.Add(new KeyValuePair<Object, double>(obj, now + delay));
+            destroyQueue.Add(obj);
     }
 
     private static void ProcessDestroys()
     {
-        List<KeyValuePair<Object, double>> due;
-        while ((due = destroyQueue.FindAll(d => d.Value <= now + Epsilon)).Count > 0)
+        while (destroyQueue.Count > 0)
         {
-            destroyQueue.RemoveAll(d => d.Value <= now + Epsilon);
-            due.ForEach(d => DestroyNow(d.Key));
+            Object[] due = destroyQueue.ToArray();
+            destroyQueue.Clear();
+            Array.ForEach(due, DestroyNow);
         }
     }
 

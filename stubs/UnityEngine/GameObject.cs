@@ -107,8 +107,6 @@ public sealed class GameObject : Object
         old.destroyed = true;
     }
 
-    public Component GetComponent(Type type) => components.Find(type.IsInstanceOfType);
-
     public T GetComponent<T>()
     {
         foreach (Component c in components)
@@ -118,8 +116,6 @@ public sealed class GameObject : Object
         }
         return default(T);
     }
-
-    public T[] GetComponents<T>() => components.FindAll(c => c is T).ConvertAll(c => (T)(object)c).ToArray();
 
     public T GetComponentInChildren<T>(bool includeInactive = false)
     {

@@ -12,20 +12,15 @@ public class MonoBehaviour : Behaviour
 
     public Coroutine StartCoroutine(IEnumerator routine) => Begin(routine, null);
 
-    public Coroutine StartCoroutine(string methodName) => StartByName(methodName, null, false);
-
-    public Coroutine StartCoroutine(string methodName, object value) => StartByName(methodName, value, true);
-
-    private Coroutine StartByName(string methodName, object value, bool hasValue)
+    public Coroutine StartCoroutine(string methodName)
     {
-        MethodInfo m = (hasValue ? Engine.FindMethod(GetType(), methodName, 1) : null) ?? Engine.FindMethod(GetType(), methodName, 0);
+        MethodInfo m = Engine.FindMethod(GetType(), methodName, 0);
         if (m == null || !typeof(IEnumerator).IsAssignableFrom(m.ReturnType))
         {
             Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
             return null;
         }
-        object[] args = m.GetParameters().Length == 1 ? new[] { value } : new object[0];
-        return Begin((IEnumerator)Engine.Call(this, m, args), methodName);
+        return Begin((IEnumerator)Engine.Call(this, m, new object[0]), methodName);
     }
 
     private Coroutine Begin(IEnumerator routine, string methodName)
@@ -38,9 +33,5 @@ public class MonoBehaviour : Behaviour
 
     public void StopCoroutine(string methodName) => Scheduler.Stop(this, methodName);
 
-    public void StopAllCoroutines() => Scheduler.StopAll(this);
-
     public void Invoke(string methodName, float time) => Scheduler.AddInvoke(this, methodName, time);
-
-    public void CancelInvoke() => Scheduler.CancelInvokes(this);
 }

@@ -18,8 +18,6 @@ public class Object
         set { objectName = value; }
     }
 
-    public int GetInstanceID() => id;
-
     public override string ToString() => name + " (" + GetType().FullName + ")";
 
     public override bool Equals(object other) => other is Object o ? this == o : other == null && destroyed;
@@ -34,8 +32,6 @@ public class Object
     }
 
     public static bool operator !=(Object a, Object b) => !(a == b);
-
-    public static implicit operator bool(Object o) => !(o is null) && !o.destroyed;
 
     internal Object CloneAsset()
     {
@@ -57,9 +53,7 @@ public class Object
 
     public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Instantiate((Object)original, position, rotation);
 
-    public static void Destroy(Object obj) => Engine.QueueDestroy(obj, 0f);
-
-    public static void Destroy(Object obj, float t) => Engine.QueueDestroy(obj, t);
+    public static void Destroy(Object obj) => Engine.QueueDestroy(obj);
 
     public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj);
 
@@ -71,8 +65,6 @@ public class Object
     }
 
     public static Object FindObjectOfType(Type type) => Engine.FindComponents(type).Find(c => true);
-
-    public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
 
     public static T[] FindObjectsOfType<T>() where T : Object => Engine.FindComponents(typeof(T)).ConvertAll(c => (T)(Object)c).ToArray();
 }

@@ -1,11 +1,13 @@
-// Stand-in for the Unity engine (not the real engine): a particle effect that is playing or not.
+// Stand-in for the Unity engine (not the real engine): a particle effect that draws nothing.
 namespace UnityEngine;
 
 public sealed class ParticleSystem : Component
 {
-    public bool isPlaying { get; private set; }
+    public void Play()
+    {
+    }
 
-    public void Play() => isPlaying = true;
-
-    public void Stop() => isPlaying = false;
+    public void Stop()
+    {
+    }
 }

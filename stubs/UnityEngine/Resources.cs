@@ -5,6 +5,4 @@ namespace UnityEngine;
 public static class Resources
 {
     public static Object Load(string path) => Engine.LoadResource(path);
-
-    public static T Load<T>(string path) where T : Object => Engine.LoadResource(path) as T;
 }

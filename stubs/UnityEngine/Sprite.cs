@@ -3,9 +3,7 @@ namespace UnityEngine;
 
 public sealed class Sprite : Object
 {
-    public Texture2D texture { get; private set; }
-
     public Rect textureRect { get; private set; }
 
-    public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { texture = texture, textureRect = rect };
+    public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { textureRect = rect };
 }

@@ -3,9 +3,5 @@ namespace UnityEngine;
 
 public sealed class SpriteRenderer : Component
 {
-    public bool enabled { get; set; } = true;
-
     public Sprite sprite { get; set; }
-
-    public Color color { get; set; } = Color.white;
 }

@@ -6,6 +6,4 @@ public static class Time
     public static float time => (float)Engine.now;
 
     public static float deltaTime => Engine.DeltaTime;
-
-    public static int frameCount => Engine.frameCount;
 }

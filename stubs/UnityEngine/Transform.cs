@@ -71,15 +71,6 @@ public class Transform : Component, IEnumerable
 
     public Transform GetChild(int index) => children[index];
 
-    public int GetSiblingIndex() => parentTf is null ? 0 : parentTf.children.IndexOf(this);
-
-    public void SetAsLastSibling()
-    {
-        Transform p = parentTf;
-        Attach(null);
-        Attach(p);
-    }
-
     // Child names along the path, inactive children included.
     public Transform Find(string path) => Find(this, path.Split('/'), 0);
 

@@ -17,10 +17,6 @@ public struct Vector3
         this.z = z;
     }
 
-    public Vector3(float x, float y) : this(x, y, 0f)
-    {
-    }
-
     public static Vector3 zero => new Vector3(0f, 0f, 0f);
 
     public static Vector3 one => new Vector3(1f, 1f, 1f);
@@ -31,21 +27,7 @@ public struct Vector3
 
     public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
 
-    public static Vector3 operator -(Vector3 a) => new Vector3(-a.x, -a.y, -a.z);
-
     public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
-
-    public static Vector3 operator *(float d, Vector3 a) => a * d;
-
-    public static Vector3 operator /(Vector3 a, float d) => new Vector3(a.x / d, a.y / d, a.z / d);
-
-    public static bool operator ==(Vector3 a, Vector3 b)
-    {
-        Vector3 d = a - b;
-        return d.x * d.x + d.y * d.y + d.z * d.z < 9.99999944E-11f;
-    }
-
-    public static bool operator !=(Vector3 a, Vector3 b) => !(a == b);
 
     public override bool Equals(object other) => other is Vector3 v && x.Equals(v.x) && y.Equals(v.y) && z.Equals(v.z);
 
