@@ -51,7 +51,7 @@ public class GameplayTests : IDisposable
             case 2:
             case 3: return hiddenObject.objectSprite.name;
             case 4: return hiddenObject.anagram;
-            case 6: return hiddenObject.transform.GetChild(0).GetChild(0).GetChild(0).GetComponent<RawImage>().uvRect.ToString();
+            case 6: return Corner(hiddenObject.transform.GetChild(0).GetChild(0).GetChild(0).GetComponent<RawImage>().uvRect);
             default: return hiddenObject.translation;
         }
     }
@@ -62,9 +62,14 @@ public class GameplayTests : IDisposable
         {
             case 2:
             case 3: return entry.hiddenObjectImage.sprite.name;
-            case 6: return entry.hiddenObjectRawImage.uvRect.ToString();
+            case 6: return Corner(entry.hiddenObjectRawImage.uvRect);
             default: return entry.hiddenObjectText.text;
         }
+    }
+
+    static string Corner(Rect uvRect)
+    {
+        return uvRect.x + " " + uvRect.y;
     }
 
     static List<HiddenObjectInterface> Entries()

@@ -60,6 +60,7 @@ public class StoryTests : IDisposable
         // The first tap during typing finishes the line, with **** as the main character's name.
         TestGame.Run("click StoryCanvas/TapArea", "wait 1.2");
         Assert.False(story.canTapToContinue);
+        Assert.NotEmpty(story.leftCharacterText.text);
         Assert.StartsWith(story.leftCharacterText.text, "Good morning, Alex!");
         Assert.NotEqual("Good morning, Alex!", story.leftCharacterText.text);
         TestGame.Run("click StoryCanvas/TapArea", "wait 0.1");
