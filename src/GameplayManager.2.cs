@@ -572,8 +572,7 @@ public partial class GameplayManager : MonoBehaviour
 
 				menuManager.ShowPopUpMenu (LevelControler.Instance.pausePanel);
 				// The scene is hidden 0.3 seconds after the pause panel is shown, not straight
-				// away, and a resume's pending reshow is dropped.
-				StopCoroutine ("SceneHolderEnable");
+				// away.
 				StartCoroutine ("SceneHolderDisable");
 
 				// Both coroutines are stopped before the remainder is worked out, so neither can
