@@ -24,6 +24,7 @@ public static class TestGame
     {
         scriptErrors = new StringWriter();
         Console.SetError(scriptErrors);
+        UnityEngine.Random.InitState(0);
         Host.Start(args);
         Engine.Frame();
     }

@@ -15,7 +15,7 @@ public static class Engine
     internal static double now;
     internal static int frameCount;
     internal static int screenWidth = 1920, screenHeight = 1080;
-    internal static System.Random random = new(0);
+    internal static System.Random random = new();
     internal static bool building, inFrame, endOfFrameStarted, tapDown;
     internal static Vector3 mousePosition;
     internal static string pendingLoad;
@@ -60,7 +60,6 @@ public static class Engine
         now = 0;
         frameCount = 0;
         SetScreen(1920, 1080);
-        random = new System.Random(0);
         Input.multiTouchEnabled = true;
         ActiveSceneName = "";
         ResourcesFolder = DefaultResourcesFolder;

@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine (not the real engine): random numbers from one seeded generator.
+// Stand-in for the Unity engine (not the real engine): random numbers from one generator, seeded
+// differently on each start, as Unity's is, until InitState seeds it.
 namespace UnityEngine;
 
 public static class Random
