@@ -757,12 +757,16 @@ public partial class GameplayManager : MonoBehaviour
 			LevelControler.Instance.continueButtonHolder.transform.parent.GetComponent<Animator> ().Play ("StartButtonIdle");
 		}
 
-		// This block runs only if the game is still running and not paused at this point; it
-		// repeats the PauseGame steps except for hiding the scene.
-		if (gameStarted && !gamePaused) 
+		// This block runs once the countdown is over while the forced pause is still on; it
+		// repeats the PauseGame steps except for hiding the scene. The bar and the charge stopped
+		// when the pause began, so their start times are moved on by the countdown and the saved
+		// remainders are those of that moment.
+		if (gameStarted && gamePaused) 
 		{
-			if (!menuManager.popupOpened) 
+			if (menuManager.popupOpened) 
 			{
+				bonusTimerStartTime += Time.time - clicksTimeoutStartTime;
+				hintFillStartTime += Time.time - clicksTimeoutStartTime;
 				gamePaused = true;
 
 				//Setup restart counter agaoinst clicks button being spammed

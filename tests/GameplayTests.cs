@@ -309,19 +309,27 @@ public class GameplayTests : IDisposable
     }
 
     [Fact]
-    public void RapidMissedTapsForceAPauseWithACountdown()
+    public void RapidMissedTapsForceAPauseWithACountdownThatKeepsTheBonusBar()
     {
         GameplayManager game = StartLevel(0);
+        TestGame.Run("tap " + game.currentHiddenObjects[0].name, "wait 1");
         TestGame.Run("tap 960 1070", "tap 960 1070", "tap 960 1070", "tap 960 1070", "tap 960 1070");
         Assert.False(game.gamePaused);
 
         TestGame.Run("tap 960 1070");
+        float width = BonusBarWidth();
         Assert.True(game.gamePaused);
         Assert.True(LevelControler.Instance.pausePanel.GetComponent<Menu>().IsOpen);
         Animator continueHolder = LevelControler.Instance.continueButtonHolder.transform.parent.GetComponent<Animator>();
         Assert.Equal("PauseCount", continueHolder.currentState);
         TestGame.Run("wait 5.1");
         Assert.Equal("StartButtonIdle", continueHolder.currentState);
+
+        // Continue runs the bar on from where the pause stopped it, down to 0.
+        TestGame.Run("click PausePanel/ContinueHolder/ContinueButtonHolder/ContinueButton", "wait 0.2");
+        Assert.InRange(BonusBarWidth(), width * 0.8f, width);
+        TestGame.Run("wait 5");
+        Assert.Equal(0f, BonusBarWidth());
     }
 
     [Fact]
