@@ -1580,9 +1580,10 @@ public class StoryManager : MonoBehaviour
                     // Every line of the current item has been shown.
                     if (currentStoryLineIndex >= storyLineItem.lines.Count)
                     {
-                        // More top-level items remain, so the next one is loaded; otherwise the
+                        // A later top-level item without a condition, or whose condition is in
+                        // the working list, remains, so the next one is loaded; otherwise the
                         // scene ends.
-                        if (currentStoryItemIndex < xml.SelectNodes("xml/storyItem").Count - 1)
+                        if (xml.SelectNodes("xml/storyItem").Cast<XmlNode>().Skip(currentStoryItemIndex + 1).Any(item => item.Attributes["condition"] == null || listOfTemporaryConditions.Contains(item.Attributes["condition"].Value)))
                         {
                             currentStoryItemIndex += 1;
                             LoadStoryItem(currentStoryItemIndex);

@@ -155,6 +155,7 @@ public class StoryTests : IDisposable
         Tap();
         Assert.Equal("Glad you came, Alex.", story.leftCharacterText.text);
         Tap();
+        // The last item needs "coffee", which the park path never set, so this tap ends the scene.
         TestGame.Run("click StoryCanvas/TapArea");
         Assert.Equal("1500", GameplayManager.gameplayManager.levelCompleteScoreText.text);
     }
