@@ -1912,6 +1912,12 @@ public class StoryManager : MonoBehaviour
                             rightCharacterChoicesHolder.parent.GetComponent<Animator>().Play("ShowChoices", 0, 0);
                         }
                     }
+                    // An SMS question typed before the chat was open left the index at 0, so the
+                    // tap replays it, as for an SMS story line: the phone opens and the text is typed.
+                    else
+                    {
+                        StartCoroutine(TypeText(choicesItem.question.actor, choicesItem.question.emotion, choicesItem.question.text));
+                    }
                     break;
                     
                 default:

@@ -113,6 +113,25 @@ public class StoryTests : IDisposable
         Assert.Equal("I will order the coffee.", story.rightCharacterText.text);
     }
 
+    [Fact]
+    public void AnSmsQuestionOpensThePhoneOnTheNextTapAndThenShowsTheChoices()
+    {
+        TestGame.ResetStatics();
+        GlobalVariables.choiceXmlNames.Add("scene_0003.xml");
+        GlobalVariables.listOfConditions.Add("coffee");
+        TestGame.Launch(Host.GameplaySceneName, "10", "0", "1");
+        WaitForTheLine();
+        StoryManager story = StoryManager.Instance;
+        Tap(2);
+        Transform phone = story.FindCharacterWithName("Ben_SMS").transform;
+        Assert.Equal("SMSDefault", phone.Find("TextHolder").GetComponent<Animator>().currentState);
+        Tap();
+        Assert.Equal("OpenSMS", phone.Find("TextHolder").GetComponent<Animator>().currentState);
+        Assert.Equal("Can you bring me one?", phone.Find("TextHolder/CharacterTextHolder/Text").GetComponent<TMPro.TextMeshProUGUI>().text);
+        TestGame.Run("click StoryCanvas/TapArea", "wait 0.1");
+        Assert.Equal("Can you bring me one?", story.leftCharacterChoicesHolder.GetChild(2).Find("Text").GetComponent<TMPro.TextMeshProUGUI>().text);
+    }
+
     [Theory]
     [InlineData(0, "The rain has stopped.", "metBen", "scene_0002.xml", "Park")]
     [InlineData(1, "And so the day began.", "rain,coffee", "scene_0003.xml", "Cafe")]
