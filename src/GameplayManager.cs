@@ -408,11 +408,9 @@ public partial class GameplayManager : MonoBehaviour
             this.ShuffleListElements(remainingHiddenObjectsList);
             GlobalVariables.lastPlayedWorld = GlobalVariables.selectedWorld;
             GlobalVariables.lastPlayedLevel = GlobalVariables.selectedLevel;
-            // After a reuse the memory is still empty here, so the first two objects of the new
-            // shuffled list are stored for the next replay. This needs at least two picked
-            // objects.
-            if (GlobalVariables.lastTwoObjects == string.Empty)
-                GlobalVariables.lastTwoObjects = remainingHiddenObjectsList[0].objectName + "," + remainingHiddenObjectsList[1].objectName;
+            // The first two objects of the new shuffled list are stored for the next replay, in
+            // place of any names left from another level. This needs at least two picked objects.
+            GlobalVariables.lastTwoObjects = remainingHiddenObjectsList[0].objectName + "," + remainingHiddenObjectsList[1].objectName;
 
             if (gameMode != 7)
             {
@@ -466,10 +464,9 @@ public partial class GameplayManager : MonoBehaviour
                             entryInterface.hiddenObjectImage.color = Color.black;
                             Rect spriteRect = hiddenObject.objectSprite.textureRect;
                             RectTransform imageRect = entryInterface.hiddenObjectImage.GetComponent<RectTransform>();
-                            // This check differs from the pictures case: a short but wide sprite
-                            // (height under 70, width over 70) gets 70, and everything else gets
-                            // 150.
-                            float imageHeight = (spriteRect.height < 70f && spriteRect.width > 70f) ? 70f : 150f;
+                            // As in the pictures case, small sprites (both sides under 70) get a
+                            // 70-high image; all others get 150.
+                            float imageHeight = (spriteRect.height < 70f && spriteRect.width < 70f) ? 70f : 150f;
                             imageRect.sizeDelta = new Vector2(imageRect.sizeDelta.x, imageHeight);
                             break;
                         }
