@@ -3,7 +3,7 @@ using UnityEngine.Animations;
 
 public class Menu : MonoBehaviour
 {
-    private Animator _animtor;
+    private Animator _animator;
 
     /// <summary>
     /// Mirrors the Animator's "IsOpen" bool, so the panel needs an Animator with that parameter on
@@ -11,12 +11,12 @@ public class Menu : MonoBehaviour
     /// </summary>
     public bool IsOpen
     {
-        get { return _animtor.GetBool("IsOpen"); }
-        set { _animtor.SetBool("IsOpen", value); }
+        get { return _animator.GetBool("IsOpen"); }
+        set { _animator.SetBool("IsOpen", value); }
     }
     public void Awake()
     {
-        _animtor = GetComponent<Animator>();
+        _animator = GetComponent<Animator>();
         RectTransform rect = GetComponent<RectTransform>();
 
         // Zero offsets make the panel fill its anchor rectangle exactly.

@@ -52,18 +52,18 @@ public class NotificationsManager : MonoBehaviour {
         listOfTimes = new List<int>();
         listOfNotificationTexts = new List<string>();
 
-        foreach (XmlNode level in languagesNodes)
+        foreach (XmlNode languageNode in languagesNodes)
         {
-            if (level.Attributes["id"].Value.CompareTo(LanguageManager.selectedLanguage) == 0)
+            if (languageNode.Attributes["id"].Value.CompareTo(LanguageManager.selectedLanguage) == 0)
             {
-                XmlNodeList childsForDestroying = level.ChildNodes;
+                XmlNodeList notificationNodes = languageNode.ChildNodes;
 
-                foreach (XmlNode childForDestroying in childsForDestroying)
+                foreach (XmlNode notificationNode in notificationNodes)
                 {
                     // Every entry needs an integer "time" attribute; otherwise int.Parse throws
                     // and the remaining entries are not read.
-                    listOfTimes.Add(int.Parse(childForDestroying.Attributes["time"].Value));
-                    listOfNotificationTexts.Add(childForDestroying.InnerText);
+                    listOfTimes.Add(int.Parse(notificationNode.Attributes["time"].Value));
+                    listOfNotificationTexts.Add(notificationNode.InnerText);
                 }
 
                 // Only the first matching language node is used.

@@ -464,7 +464,7 @@ public class StoryManager : MonoBehaviour
             else
             {
                 
-                choicesItem.ClearAndAllAnswers();
+                choicesItem.ClearAllAnswers();
                 choicesItem.question = questionLine;
                 choicesItem.AddAnswersToList(answers);
             }
@@ -1983,12 +1983,12 @@ public class StoryManager : MonoBehaviour
                 // The scene number is left-padded with zeros until it has 4 non-letter characters;
                 // letters are not counted. For example, "12" becomes "0012", giving
                 // "scene_0012.xml", and "7b" becomes "0007b".
-                int numOfAlfinChars = System.Text.RegularExpressions.Regex.Matches(parameter, "[a-zA-Z]").Count;
+                int numOfLetters = System.Text.RegularExpressions.Regex.Matches(parameter, "[a-zA-Z]").Count;
 
-                if(parameter.Length - numOfAlfinChars < 4)
+                if(parameter.Length - numOfLetters < 4)
                 {
                     string temp = parameter;
-                    for (int i = 0; i < 4 - parameter.Length + numOfAlfinChars; i++)
+                    for (int i = 0; i < 4 - parameter.Length + numOfLetters; i++)
                     {
                         temp = "0" + temp;                      
                     }
@@ -2012,13 +2012,13 @@ public class StoryManager : MonoBehaviour
                         if (!alreadyFound && GlobalVariables.storyLevelXmls[i][j].Split('!').Length > 1)
                         {
                             
-                            string[] smtt = GlobalVariables.storyLevelXmls[i][j].Split('!');
+                            string[] sceneFiles = GlobalVariables.storyLevelXmls[i][j].Split('!');
                             
                             
-                            for (int k = 0; k < smtt.Length; k++)
+                            for (int k = 0; k < sceneFiles.Length; k++)
                             {
                                 
-                                if (smtt[k] == nextStoryXml)
+                                if (sceneFiles[k] == nextStoryXml)
                                 {
                                     choiceXmlIndex = k;
                                     alreadyFound = true;
@@ -2157,7 +2157,7 @@ public class StoryManager : MonoBehaviour
             this.answers = answers;
         }
 
-        public void ClearAndAllAnswers()
+        public void ClearAllAnswers()
         {
             answers.Clear();
         }
