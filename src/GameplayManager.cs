@@ -337,8 +337,7 @@ public partial class GameplayManager : MonoBehaviour
         remainingHiddenObjectsList.Clear();
         currentHiddenObjects.Clear();
 
-        int currentMode = GlobalVariables.gameMode;
-        if (currentMode != 1 && currentMode != 8 && currentMode != 9 && currentMode != 10)
+        if (gameMode != 1 && gameMode != 8 && gameMode != 9 && gameMode != 10)
         {
             int selectedCount = 0;
 
@@ -534,7 +533,7 @@ public partial class GameplayManager : MonoBehaviour
                 remainingHiddenObjectsList.Clear();
             }
         }
-        else if (currentMode == 1)
+        else if (gameMode == 1)
         {
             foreach (ObjectProperties hiddenObject in listOfAllHiddenObjects)
                 remainingHiddenObjectsList.Add(hiddenObject);
